@@ -11,13 +11,9 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Dialogs
     using Microsoft.AspNetCore.Components.Web;
 using Renrorix.Blazor.UI.Controls.Modals;
 using Renrorix.Blazor.UI.Controls.Dialogs;
-using Renrorix.Blazor.UI.Controls.Tabs;
-using Renrorix.Blazor.UI.Controls.Validators;
 using Renrorix.Blazor.UI.Controls.Interfaces;
 using Renrorix.Blazor.UI.Controls;
 using Renrorix.Blazor.UI.Controls.Components;
-using Renrorix.Blazor.UI.Controls.Directives;
-using Renrorix.Blazor.UI.Controls.Common;
 using global::BackgroundJobs.Shared.Models;
 
     /// <summary>
