@@ -1,0 +1,136 @@
+using BackgroundJobs.Shared;
+using BackgroundJobs.Shared.Interfaces;
+using BackgroundJobs.Shared.Models;
+using Bunit;
+using Bunit.Rendering;
+using Microsoft.Extensions.DependencyInjection;
+using Renrorix.Blazor.UI.Controls.Dialogs;
+using Renrorix.Blazor.UI.Controls.Interfaces;
+using Renrorix.Blazor.UI.Ext.BackgroundJobs.Components;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Renders the jobs list beside the dialog host, wired to the stubs' backend and dialog service as
+    /// the example wires them, and clicks as a user would.
+    /// </summary>
+    public class BackgroundJobsListTests : BunitContext
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(3);
+
+        private readonly InMemoryBackgroundJobsService _service = new(
+        [
+            new("slow", "Slow job", "Maintenance", new BackgroundJobSetting { Id = "slow", Frequency = TimeSpan.FromMinutes(1) },
+                async (report, token) =>
+                {
+                    report("halfway");
+                    await Task.Delay(Timeout.Infinite, token);
+                }),
+            new("failing", "Failing job", " ", new BackgroundJobSetting { Id = "failing", IsActive = true },
+                (report, token) => throw new InvalidOperationException("Disk is full")),
+        ]);
+
+        private readonly IRenderedComponent<ContainerFragment> _page;
+
+        public BackgroundJobsListTests()
+        {
+            Services.AddSingleton<IBackgroundJobsService>(_service);
+            Services.AddScoped<DialogService>();
+            Services.AddScoped<IDialogService>(services => services.GetRequiredService<DialogService>());
+            _page = Render(__builder =>
+            {
+                __builder.OpenComponent<BackgroundJobsList>(0);
+                __builder.CloseComponent();
+                __builder.OpenComponent<DialogHost>(1);
+                __builder.CloseComponent();
+            });
+        }
+
+        [Fact]
+        public async Task ShowsJobsByCategoryAndPollsTheBackend()
+        {
+            Until(() => Assert.Equal(["Maintenance", "General"], Texts("span.b-text-primary")));
+            Assert.Equal(["Slow job", "Failing job"], Texts(".b-card_row-title"));
+
+            await _service.Run("slow");
+
+            Until(() => Assert.Equal("halfway", Texts(".b-card_row-value")[0]));
+        }
+
+        [Fact]
+        public void RunShowsProgressAndStopButton()
+        {
+            Click("play_arrow");
+
+            Until(() => Assert.Contains("stop", Texts("button")));
+            Assert.Equal("halfway", Texts(".b-card_row-value")[0]);
+        }
+
+        [Fact]
+        public void StopEndsTheRunAndShowsElapsedTime()
+        {
+            Click("play_arrow");
+            Click("stop");
+
+            Until(() => Assert.Contains("play_arrow", Texts("button")));
+            Assert.Matches(@"^\d\d:\d\d:\d\d\.\d\d$", Texts(".b-card_row-value")[0]);
+            Assert.DoesNotContain("report_problem", Texts("button"));
+        }
+
+        [Fact]
+        public void FailedRunShowsItsErrorInAMessageDialog()
+        {
+            Click("play_circle");
+            Click("report_problem");
+
+            Until(() => Assert.Equal(["Error", "Disk is full"], Texts(".b-dialog div")));
+            Click("close");
+            Until(() => Assert.Empty(_page.FindAll(".b-dialog")));
+        }
+
+        [Fact]
+        public async Task EditSavesTheSettings()
+        {
+            Click("settings");
+            Until(() => Assert.Equal("Edit - Slow job", _page.Find(".b-dialog-header").TextContent));
+            Assert.Equal("00:01:00", _page.Find("input:not([type])").GetAttribute("value"));
+
+            _page.Find("input:not([type])").Change("00:02:30");
+            _page.Find("input[type=checkbox]").Change(true);
+            Click("done");
+
+            Until(() => Assert.Empty(_page.FindAll(".b-dialog")));
+            var settings = (await _service.GetStates())[0].Settings;
+            Assert.Equal((TimeSpan.FromSeconds(150), true), (settings.Frequency, settings.IsActive));
+            Until(() => Assert.Equal("play_circle", Texts("button")[1]));
+        }
+
+        [Theory]
+        [InlineData("5m", "done", "Can't parse frequency")]
+        [InlineData("", "done", "The Frequency field is required.")]
+        [InlineData("00:02:30", "close", null)]
+        public async Task EditSavesNothingUnlessTheFrequencyParses(string frequency, string button, string? shown)
+        {
+            Click("settings");
+            _page.WaitForElement("input:not([type])").Change(frequency);
+            Click(button);
+
+            if (shown == null)
+                Until(() => Assert.Empty(_page.FindAll(".b-dialog")));
+            else
+                Until(() => Assert.Contains(shown, _page.Find(".b-dialog").TextContent));
+            Assert.Equal(TimeSpan.FromMinutes(1), (await _service.GetStates())[0].Settings.Frequency);
+        }
+
+        private List<string> Texts(string selector) => _page.FindAll(selector).Select(element => element.TextContent).ToList();
+
+        private void Until(Action assertion) => _page.WaitForAssertion(assertion, Wait);
+
+        private void Click(string icon)
+        {
+            Until(() => Assert.Contains(icon, Texts("button")));
+            _page.FindAll("button").First(button => button.TextContent == icon).Click();
+        }
+    }
+}
