@@ -59,19 +59,19 @@ namespace Tests
         }
 
         [Fact]
-        public void RunShowsProgressAndStopButton()
+        public async Task RunShowsProgressAndStopButton()
         {
-            Click("play_arrow");
+            await Click("play_arrow");
 
             Until(() => Assert.Contains("stop", Texts("button")));
             Assert.Equal("halfway", Texts(".b-card_row-value")[0]);
         }
 
         [Fact]
-        public void StopEndsTheRunAndShowsElapsedTime()
+        public async Task StopEndsTheRunAndShowsElapsedTime()
         {
-            Click("play_arrow");
-            Click("stop");
+            await Click("play_arrow");
+            await Click("stop");
 
             Until(() => Assert.Contains("play_arrow", Texts("button")));
             Assert.Matches(@"^\d\d:\d\d:\d\d\.\d\d$", Texts(".b-card_row-value")[0]);
@@ -79,26 +79,26 @@ namespace Tests
         }
 
         [Fact]
-        public void FailedRunShowsItsErrorInAMessageDialog()
+        public async Task FailedRunShowsItsErrorInAMessageDialog()
         {
-            Click("play_circle");
-            Click("report_problem");
+            await Click("play_circle");
+            await Click("report_problem");
 
             Until(() => Assert.Equal(["Error", "Disk is full"], Texts(".b-dialog div")));
-            Click("close");
+            await Click("close");
             Until(() => Assert.Empty(_page.FindAll(".b-dialog")));
         }
 
         [Fact]
         public async Task EditSavesTheSettings()
         {
-            Click("settings");
+            await Click("settings");
             Until(() => Assert.Equal("Edit - Slow job", _page.Find(".b-dialog-header").TextContent));
             Assert.Equal("00:01:00", _page.Find("input:not([type])").GetAttribute("value"));
 
             _page.Find("input:not([type])").Change("00:02:30");
             _page.Find("input[type=checkbox]").Change(true);
-            Click("done");
+            await Click("done");
 
             Until(() => Assert.Empty(_page.FindAll(".b-dialog")));
             var settings = (await _service.GetStates())[0].Settings;
@@ -112,9 +112,9 @@ namespace Tests
         [InlineData("00:02:30", "close", null)]
         public async Task EditSavesNothingUnlessTheFrequencyParses(string frequency, string button, string? shown)
         {
-            Click("settings");
+            await Click("settings");
             _page.WaitForElement("input:not([type])").Change(frequency);
-            Click(button);
+            await Click(button);
 
             if (shown == null)
                 Until(() => Assert.Empty(_page.FindAll(".b-dialog")));
@@ -127,10 +127,11 @@ namespace Tests
 
         private void Until(Action assertion) => _page.WaitForAssertion(assertion, Wait);
 
-        private void Click(string icon)
+        /// <summary>Finds and clicks in one step, so that a poll's re-render cannot come between.</summary>
+        private Task Click(string icon)
         {
             Until(() => Assert.Contains(icon, Texts("button")));
-            _page.FindAll("button").First(button => button.TextContent == icon).Click();
+            return _page.InvokeAsync(() => _page.FindAll("button").First(button => button.TextContent == icon).Click());
         }
     }
 }
