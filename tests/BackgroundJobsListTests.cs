@@ -59,6 +59,22 @@ namespace Tests
         }
 
         [Fact]
+        public async Task DisposedDuringTheFirstLoadNeverPolls()
+        {
+            await using var context = new BunitContext();
+            var held = new HeldBackgroundJobsService(_service);
+            context.Services.AddSingleton<IBackgroundJobsService>(held);
+            context.Services.AddSingleton<IDialogService, DialogService>();
+            context.Render<BackgroundJobsList>();
+
+            await context.DisposeComponentsAsync();
+            held.Release.SetResult();
+            await Task.Delay(1500);
+
+            Assert.Equal(1, held.Fetches);
+        }
+
+        [Fact]
         public async Task RunShowsProgressAndStopButton()
         {
             await Click("play_arrow");
@@ -121,6 +137,24 @@ namespace Tests
             else
                 Until(() => Assert.Contains(shown, _page.Find(".b-dialog").TextContent));
             Assert.Equal(TimeSpan.FromMinutes(1), (await _service.GetStates())[0].Settings.Frequency);
+        }
+
+        /// <summary>Holds every fetch until released, and counts them.</summary>
+        private class HeldBackgroundJobsService(IBackgroundJobsService inner) : IBackgroundJobsService
+        {
+            public readonly TaskCompletionSource Release = new();
+            public int Fetches;
+
+            public async Task<List<BackgroundJobState>> GetStates()
+            {
+                Interlocked.Increment(ref Fetches);
+                await Release.Task;
+                return await inner.GetStates();
+            }
+
+            public Task Run(string id) => inner.Run(id);
+            public Task Stop(string id) => inner.Stop(id);
+            public Task SaveSettings(BackgroundJobSetting setting) => inner.SaveSettings(setting);
         }
 
         private List<string> Texts(string selector) => _page.FindAll(selector).Select(element => element.TextContent).ToList();

@@ -29,6 +29,8 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
         private Dictionary<string, List<BackgroundJobState>> JobStatesDic { get; set; }
 
         private System.Threading.Timer _timer;
+
+        private bool _disposed;
         
         /// <summary>
         /// Loading in OnAfterRenderAsync means the first render is empty and the list appears after
@@ -41,8 +43,9 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
                 await Reload();
 
                 // Started only after the first load, so polling never races the initial fetch;
-                // fires every 500 ms until disposed.
-                _timer = new System.Threading.Timer(TimerCallBack, null, TimeSpan.FromMilliseconds(500), TimeSpan.FromMilliseconds(500));
+                // fires every 500 ms until disposed, and is not started if disposal came during that load.
+                if (!_disposed)
+                    _timer = new System.Threading.Timer(TimerCallBack, null, TimeSpan.FromMilliseconds(500), TimeSpan.FromMilliseconds(500));
             }
 
             await base.OnAfterRenderAsync(firstRender);
@@ -103,7 +106,8 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
         public void Dispose()
         {
             // Null-conditional because the component can be disposed before its first render
-            // created the timer.
+            // created the timer; the flag stops a first load still awaited from creating it afterwards.
+            _disposed = true;
             _timer?.Dispose();
         }
 
