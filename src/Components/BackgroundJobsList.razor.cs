@@ -1,4 +1,4 @@
-using  BackgroundJobs.Shared.Models;
+using BackgroundJobs.Shared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System;

@@ -1,21 +1,15 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Linq.Expressions;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Renrorix.Blazor.UI.Controls.Dialogs;
+using Renrorix.Blazor.UI.Controls.Components;
+using BackgroundJobs.Shared.Models;
+
 namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Dialogs
 {
-    using System.ComponentModel.DataAnnotations;
-
-
-    using System;
-    using System.Linq.Expressions;
-    using Microsoft.AspNetCore.Components;
-    using Microsoft.AspNetCore.Components.Forms;
-    using Microsoft.AspNetCore.Components.Rendering;
-    using Microsoft.AspNetCore.Components.Web;
-using Renrorix.Blazor.UI.Controls.Modals;
-using Renrorix.Blazor.UI.Controls.Dialogs;
-using Renrorix.Blazor.UI.Controls.Interfaces;
-using Renrorix.Blazor.UI.Controls;
-using Renrorix.Blazor.UI.Controls.Components;
-using global::BackgroundJobs.Shared.Models;
-
     /// <summary>
     /// Dialog that takes a job state and returns edited settings; the caller receives the result
     /// only on a successful submit.
@@ -54,7 +48,6 @@ using global::BackgroundJobs.Shared.Models;
 
                 return;
             }
-
 
             // Id is copied from the incoming settings so the save applies to the same job.
             var result = new BackgroundJobSetting
