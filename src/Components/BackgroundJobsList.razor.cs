@@ -97,7 +97,7 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
                 .GroupBy(job => job.Category ?? string.Empty)
                 .ToDictionary(
                     g => g.Key,
-                    g => g.ToList())!;
+                    g => g.ToList());
 
             // Needed because timer-driven updates do not re-render on their own.
             StateHasChanged();
@@ -154,7 +154,7 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
                             __builder.AddAttribute(18, "Icon", "report_problem");
                             // Each lambda captures its own loop variable, so every button acts on
                             // its own row.
-                            __builder.AddAttribute(19, "Click", EventCallback.Factory.Create(this, new Action(() => ShowError(state))));
+                            __builder.AddAttribute(19, "Click", EventCallback.Factory.Create(this, () => ShowError(state)));
                             __builder.CloseComponent();
                             __builder.AddMarkupContent(20, "\n                                ");
                             __builder.OpenElement(21, "span");
@@ -175,7 +175,7 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
                         __builder.AddAttribute(28, "class", "b-card_row-arrow");
                         __builder.OpenComponent<AppIconButton>(29);
                         __builder.AddAttribute(30, "Icon", "settings");
-                        __builder.AddAttribute(31, "Click", EventCallback.Factory.Create(this, new Action(() => Edit(state))));
+                        __builder.AddAttribute(31, "Click", EventCallback.Factory.Create(this, () => Edit(state)));
                         __builder.CloseComponent();
 
                         // Running jobs get a stop button; otherwise a run button whose icon shows
@@ -184,21 +184,21 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Components
                         {
                             __builder.OpenComponent<AppIconButton>(32);
                             __builder.AddAttribute(33, "Icon", "stop");
-                            __builder.AddAttribute(34, "Click", EventCallback.Factory.Create(this, new Func<Task>(() => Stop(state))));
+                            __builder.AddAttribute(34, "Click", EventCallback.Factory.Create(this, () => Stop(state)));
                             __builder.CloseComponent();
                         }
                         else if (state.Settings.IsActive)
                         {
                             __builder.OpenComponent<AppIconButton>(35);
                             __builder.AddAttribute(36, "Icon", "play_circle");
-                            __builder.AddAttribute(37, "Click", EventCallback.Factory.Create(this, new Func<Task>(() => Run(state))));
+                            __builder.AddAttribute(37, "Click", EventCallback.Factory.Create(this, () => Run(state)));
                             __builder.CloseComponent();
                         }
                         else
                         {
                             __builder.OpenComponent<AppIconButton>(38);
                             __builder.AddAttribute(39, "Icon", "play_arrow");
-                            __builder.AddAttribute(40, "Click", EventCallback.Factory.Create(this, new Func<Task>(() => Run(state))));
+                            __builder.AddAttribute(40, "Click", EventCallback.Factory.Create(this, () => Run(state)));
                             __builder.CloseComponent();
                         }
 

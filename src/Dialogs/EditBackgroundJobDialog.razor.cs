@@ -65,7 +65,7 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Dialogs
         {
             __builder.OpenComponent<EditForm>(0);
             __builder.AddAttribute(1, "Model", Model);
-            __builder.AddAttribute(2, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, new Action(OnSubmit)));
+            __builder.AddAttribute(2, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnSubmit));
             // The EditContext argument is ignored; the content reads the dialog's own Model and
             // Error.
             __builder.AddAttribute(3, "ChildContent", (RenderFragment<EditContext>)(context => BuildFormContent));
@@ -119,7 +119,7 @@ namespace Renrorix.Blazor.UI.Ext.BackgroundJobs.Dialogs
             __builder2.AddAttribute(36, "CssClass", "b-card_row-arrow");
             __builder2.AddAttribute(37, "Icon", "close");
             // Closes without a result, so no settings are saved.
-            __builder2.AddAttribute(38, "Click", EventCallback.Factory.Create(this, new Action(Close)));
+            __builder2.AddAttribute(38, "Click", EventCallback.Factory.Create(this, Close));
             __builder2.CloseComponent();
             __builder2.CloseElement();
         }
